@@ -1,0 +1,27 @@
+using System;
+using System.Drawing;
+using System.Drawing.Text;
+
+namespace FENVETIA.SlimeAI
+{
+    public class FontManager
+    {
+        public PrivateFontCollection fontCollection;
+        public FontManager()
+        {
+            fontCollection = new PrivateFontCollection();
+            AddFont("Resource/NanumBarunGothic.ttf");
+        }
+        public void AddFont(string fontname)
+        {
+            fontCollection.AddFontFile(fontname);
+        }
+        public Font GetFont(int size)
+        {
+            if (size > 0)
+                return new Font(fontCollection.Families[0], (float)size, FontStyle.Bold);
+            else
+                throw new Exception("폰트의 사이즈는 0 이하가 될 수 없습니다.");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace FENVETIA.SlimeAI.Scene.Component
+{
+    public enum TileColorState
+    {
+        red,
+        blue,
+        none
+    }
+}

@@ -1,0 +1,4 @@
+namespace FENVETIA.SlimeAI.Scene.Component
+{
+    public delegate void TileEffectEndHandler(Tile self);
+}

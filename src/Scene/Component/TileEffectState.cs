@@ -1,0 +1,9 @@
+namespace FENVETIA.SlimeAI.Scene.Component
+{
+    public enum TileEffectState
+    {
+        None,
+        Normal,
+        Flip
+    }
+}
