@@ -50,7 +50,6 @@ namespace FENVETIA.SlimeAI
             if (MainForm != null)
             {
                 MainForm.Exit();
-                MainForm = null;
             }
         }
 

@@ -236,10 +236,10 @@ namespace FENVETIA.SlimeAI.Logic
             // T 이벤트 및 사망자 pos Update
             for (int i = 0; i < 5; i++)
             {
-                if (blueFaceRed[(int)Team.Red][i])
+                if (blueFlipToRed[(int)Team.Red][i] && !blueFaceRed[(int)Team.Red][i])
                     DeadEvent(Team.Red, i);
 
-                if (blueFaceRed[(int)Team.Blue][i])
+                if (blueFlipToRed[(int)Team.Blue][i] && !blueFaceRed[(int)Team.Blue][i])
                     DeadEvent(Team.Blue, i);
             }
 

@@ -101,7 +101,7 @@ namespace FENVETIA.SlimeAI.Scene.Component
 					using (Graphics g = Graphics.FromImage(bitmap))
 					{
 						PointF pos = new PointF(0, 0);
-						g.Clear(Color.Transparent);
+						g.Clear(System.Drawing.Color.Transparent);
 
 						g.DrawString(text, Font, Brushes.White, new RectangleF(0, 0, size.Width, size.Height), flag());
 					}
