@@ -112,9 +112,9 @@ namespace FENVETIA.SlimeAI.Network
 				if (!ReadFully(stream, greeting) || greeting[0] != 255)
 					return;
 				string teamName = Encoding.UTF8.GetString(greeting, 1, GreetingLength - 1).TrimEnd('\0');
+				TeamStringEvent(team, teamName);
 				lock (sync)
 					TeamNames[team] = teamName;
-				TeamStringEvent(team, teamName);
 
 				byte[] answer = new byte[Simulation.MaxSlime];
 				while (ReadFully(stream, answer))
