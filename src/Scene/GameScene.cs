@@ -181,12 +181,9 @@ namespace FENVETIA.SlimeAI.Scene
 
 			for (int team = 0; team < Team.Max; team++)
 			{
+				// 죽은 슬라임은 리스폰 지점에 바로 나타난다.
 				for (int i = 0; i < Simulation.MaxSlime; i++)
-				{
-					// 죽은 슬라임은 리스폰 지점에 바로 나타난다.
-					slimes[team][i].MoveSpeedType = MoveSpeedType;
 					slimes[team][i].Move(SlimePoint(simulation.SlimePosition[team][i]), deadSlimes[team][i] ? 0 : TurnLength);
-				}
 			}
 			UpdateLabels();
 		}

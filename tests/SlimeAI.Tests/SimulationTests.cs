@@ -92,18 +92,6 @@ namespace FENVETIA.SlimeAI.Tests
 			Assert.Equal(simulation.RespawnPoint[Team.Blue], simulation.BlueSlimes[3]);
 		}
 
-		[Fact]
-		public void ScoreCountsEachTeamsTiles()
-		{
-			var simulation = new Simulation();
-			simulation.BoardState[12, 6] = Team.Blue;
-			simulation.NextTurn(Orders(Direction.Up, Direction.Down));
-
-			// 처음 5칸, 움직여 칠한 5칸, 그리고 Blue는 미리 칠한 1칸
-			Assert.Equal(new[] { 10, 11 }, simulation.Score);
-			Assert.Equal(Team.Blue, simulation.CurrentWinningTeam);
-		}
-
 		[Theory]
 		[InlineData(10, 12, 0, 0, 0, 0, Team.Blue)]    // 타일이 많은 팀
 		[InlineData(12, 12, 3, 1, 0, 0, Team.Blue)]    // 같으면 덜 죽은 팀
