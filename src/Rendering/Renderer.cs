@@ -33,6 +33,8 @@ void main()
 }";
 
 		private int shaderProgram;
+		private int transformLocation;
+		private int colorLocation;
 		private VertexBuffer<VertexPositionTexture> quad;
 
 		public Renderer()
@@ -41,6 +43,8 @@ void main()
 			GL.AttachShader(shaderProgram, CompileShader(ShaderType.VertexShader, VertexShaderSource));
 			GL.AttachShader(shaderProgram, CompileShader(ShaderType.FragmentShader, FragmentShaderSource));
 			GL.LinkProgram(shaderProgram);
+			transformLocation = GL.GetUniformLocation(shaderProgram, "transform");
+			colorLocation = GL.GetUniformLocation(shaderProgram, "color");
 
 			// 단위 사각형: 비트맵의 첫 줄이 위쪽에 오도록 텍스쳐 좌표를 뒤집는다.
 			quad = new VertexBuffer<VertexPositionTexture>(VertexBufferType.Static, VertexPositionTexture.Setup);
@@ -98,8 +102,8 @@ void main()
 				* Matrix4.CreateOrthographicOffCenter(0, GameSystem.Viewport.X, 0, GameSystem.Viewport.Y, -1, 1);
 
 			GL.UseProgram(shaderProgram);
-			GL.UniformMatrix4(GL.GetUniformLocation(shaderProgram, "transform"), false, ref transform);
-			GL.Uniform4(GL.GetUniformLocation(shaderProgram, "color"), color);
+			GL.UniformMatrix4(transformLocation, false, ref transform);
+			GL.Uniform4(colorLocation, color);
 			GL.BindTexture(TextureTarget.Texture2D, texture.ID);
 			quad.Draw(shaderProgram, PrimitiveType.TriangleStrip);
 		}
