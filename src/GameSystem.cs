@@ -63,6 +63,12 @@ namespace FENVETIA.SlimeAI
 
             Renderer.Dispose();
             Renderer = null;
+
+            FontManager.fontCollection.Dispose();
+            FontManager = null;
+
+            SoundManager.Dispose();
+            SoundManager = null;
         }
     }
 }

@@ -16,7 +16,7 @@ namespace FENVETIA.SlimeAI.Logic
             Locations = new Point[2][];
             Locations[0] = new Point[5];
             Locations[1] = new Point[5];
-            BoardState = new int[21, 11];
+            BoardState = new int[25, 13];
         }
         #endregion
         public void setTeam(byte team)
@@ -28,8 +28,8 @@ namespace FENVETIA.SlimeAI.Logic
             byte[] msg = new byte[41];
             msg[0] = 255;
             char[] name = s.ToCharArray();
-            for (int i = 1; i < 41; i++)
-                msg[i] = (byte)name[i];
+            for (int i = 0; i < 40 && i < name.Length; i++)
+                msg[i + 1] = (byte)name[i];
 
             return msg;
         }
@@ -40,9 +40,9 @@ namespace FENVETIA.SlimeAI.Logic
             //Board 정보 제공
             for (i = 2; i < data.Length - 5 * 2 * 2; i++)
             {
-                BoardState[(i - 2) / 11, (i - 2) % 11] = (int)data[i];
+                BoardState[(i - 2) / 13, (i - 2) % 13] = (int)data[i];
                 if (data[i] == 255)
-                    BoardState[(i - 2) / 11, (i - 2) % 11] = -1;
+                    BoardState[(i - 2) / 13, (i - 2) % 13] = -1;
             }
             //슬라임 좌표 제공
             int x = 0;

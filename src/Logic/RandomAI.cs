@@ -35,7 +35,7 @@ namespace FENVETIA.SlimeAI.Logic
             {
                 previousloc = new List<Point>();
                 this.team = team;
-                r = new Random();
+                r = new Random(Guid.NewGuid().GetHashCode());
                 mode = draw;
                 arrive = false;
                 this._xy = _xy;
@@ -63,6 +63,8 @@ namespace FENVETIA.SlimeAI.Logic
                     {
                         mv = goPoint(_xy);
                     }
+                    else
+                        mv = move[r.Next(move.Count)];
                 }
                
                 if (target == loc)
@@ -220,7 +222,7 @@ namespace FENVETIA.SlimeAI.Logic
                     {
                         if(moveList[j]== moveList[jj])
                         {
-                            moveList.RemoveAt(jj);
+                            moveList.RemoveAt(jj--);
                         }
                     }
                 return moveList;
@@ -242,7 +244,7 @@ namespace FENVETIA.SlimeAI.Logic
 
             public bool checkDie()
             {
-                if (getDistance(previousloc[previousloc.Count - 1]) != 1)
+                if (getDistance(previousloc[previousloc.Count - 2]) != 1)
                     return true;
                 else
                     return false;
@@ -256,13 +258,15 @@ namespace FENVETIA.SlimeAI.Logic
         MySlime[] slimes;
 
         int turncount;
+        bool setAttack = false;
+        int a = 0;
         public RandomAI(int team)
         {
             this.team = team;
             myteamLoc = new Point[5];
             target = new Point[5];
             role = new int[5];
-            r = new Random();
+            r = new Random(Guid.NewGuid().GetHashCode());
             slimes = new MySlime[5];
             for (int i = 0; i < slimes.Length; i++)
             {
@@ -299,8 +303,6 @@ namespace FENVETIA.SlimeAI.Logic
             }
             else if (turncount < 150)
             {
-                bool setAttack = false;
-                int a = 0;
                 if (!setAttack)
                 {
                     a = getClosest(convertTeam(new Point(24, 6)));
@@ -309,19 +311,23 @@ namespace FENVETIA.SlimeAI.Logic
                     setAttack = true;
                 }
                 if (slimes[a].arrive)
-                    slimes[a].setTarget(new Point(10, r.Next(13)));
+                    slimes[a].setTarget(convertTeam(new Point(10, r.Next(13))));
                 if (slimes[a].checkDie())
                     setAttack = false;
 
-                for (int i = 0; i < 3 && i != a; i++)
+                for (int i = 0; i < 3; i++)
                 {
+                    if (i == a)
+                        continue;
                     slimes[i].setMode(MySlime.attack);
-                    slimes[i].setTarget(new Point(10, 5));
+                    slimes[i].setTarget(convertTeam(new Point(10, 5)));
                 }
-                for (int i = 3; i < direct.Length && i != a; i++)
+                for (int i = 3; i < direct.Length; i++)
                 {
+                    if (i == a)
+                        continue;
                     slimes[i].setMode(MySlime.attack);
-                    slimes[i].setTarget(convertTeam(get1(boardState)[r.Next(get1(boardState).Count)]));
+                    slimes[i].setTarget(get1(boardState)[r.Next(get1(boardState).Count)]);
                 }
                 for (int i = 0; i < direct.Length; i++)
                 {
@@ -332,7 +338,7 @@ namespace FENVETIA.SlimeAI.Logic
             {
                 for (int i = 0; i < direct.Length; i++)
                 {
-                    slimes[i].setTarget(convertTeam(get1(boardState)[r.Next(get1(boardState).Count)]));
+                    slimes[i].setTarget(get1(boardState)[r.Next(get1(boardState).Count)]);
                     slimes[i].setMode(MySlime.attack);
                     direct[i] = slimes[i].move();
                 }
@@ -386,7 +392,7 @@ namespace FENVETIA.SlimeAI.Logic
             }
 
             if (ret.Count == 0)
-                ret.Add(new Point(10, 5));
+                ret.Add(convertTeam(new Point(10, 5)));
             return ret;
         }
     }

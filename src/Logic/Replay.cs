@@ -9,7 +9,7 @@ namespace FENVETIA.SlimeAI.Logic
     {
         public const string loadFilePath = @"./record.txt";
         public const string saveDirectory = @"./Records";
-        string saveFilePath = string.Concat(@"./Records/record", DateTime.Now.ToString("_yyMMdd-hhmmss"), @".txt");
+        string saveFilePath = string.Concat(@"./Records/record", DateTime.Now.ToString("_yyMMdd-HHmmss"), @".txt");
         public string[] TeamNames = new string[2];
         public List<Direction[,]> Inputs = new List<Direction[,]>();
 

@@ -45,6 +45,10 @@ namespace FENVETIA.SlimeAI.Network
         private TcpListener listener;
         private TcpClient[] clients = new TcpClient[Team.Max];
         private Direction[][] answers = new Direction[Team.Max][];
+        /// <summary>
+        /// 팀마다 보낸 상태 중 아직 답을 받지 못한 수. 답은 보낸 순서대로 오므로, 이것이 0이 되는 답만 이번 턴의 답이다.
+        /// </summary>
+        private int[] unanswered = new int[Team.Max];
         private readonly object sync = new object();
 
         public NetworkServer(int port)
@@ -90,7 +94,17 @@ namespace FENVETIA.SlimeAI.Network
                 for (int team = 0; team < Team.Max; team++)
                 {
                     TcpClient client = listener.AcceptTcpClient();
-                    client.GetStream().WriteByte((byte)team);
+                    try
+                    {
+                        client.GetStream().WriteByte((byte)team);
+                    }
+                    catch (IOException)
+                    {
+                        // 팀 번호를 받기 전에 끊긴 클라이언트는 닫고, 그 팀의 접속을 다시 받는다.
+                        client.Close();
+                        team--;
+                        continue;
+                    }
                     lock (sync)
                         clients[team] = client;
                     int receiveTeam = team;
@@ -128,8 +142,12 @@ namespace FENVETIA.SlimeAI.Network
                     }
                     lock (sync)
                     {
-                        answers[team] = order;
-                        Monitor.PulseAll(sync);
+                        // 턴이 끝난 뒤에 온 이전 상태의 답은 버린다.
+                        if (unanswered[team] > 0 && --unanswered[team] == 0)
+                        {
+                            answers[team] = order;
+                            Monitor.PulseAll(sync);
+                        }
                     }
                 }
             }
@@ -193,6 +211,7 @@ namespace FENVETIA.SlimeAI.Network
                 lock (sync)
                 {
                     answers[team] = null;
+                    unanswered[team]++;
                     client = clients[team];
                 }
                 try

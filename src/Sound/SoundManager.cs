@@ -12,6 +12,8 @@ namespace FENVETIA.SlimeAI.Sound
         VorbisWaveReader slimeTakeGroundReader;
 		// 샘플 프로바이더
         ISampleProvider bgmProvider;
+        ISampleProvider slimeRespawnProvider;
+        ISampleProvider slimeTakeGroundProvider;
        
 		// 오디오 플레이어 - 오디오 패킷 파이프라인
 		readonly AudioPlayer Player = new AudioPlayer();
@@ -36,11 +38,13 @@ namespace FENVETIA.SlimeAI.Sound
                     break;
                 case SoundType.SlimeRespawn:
                     slimeRespawnReader = new VorbisWaveReader("Resource/Sounds/Respawn.ogg");
-                    Player.PlaySound(slimeRespawnReader.ToSampleProvider());
+                    slimeRespawnProvider = slimeRespawnReader.ToSampleProvider();
+                    Player.PlaySound(slimeRespawnProvider);
                     break;
 				case SoundType.TakeGround:
 					slimeTakeGroundReader = new VorbisWaveReader("Resource/Sounds/TakeGround.ogg");
-					Player.PlaySound(slimeTakeGroundReader.ToSampleProvider());
+					slimeTakeGroundProvider = slimeTakeGroundReader.ToSampleProvider();
+					Player.PlaySound(slimeTakeGroundProvider);
 					break;
                 default:
                     break;
@@ -64,10 +68,10 @@ namespace FENVETIA.SlimeAI.Sound
                     }
                     break;
                 case SoundType.SlimeRespawn:
-					Player.StopSound(slimeRespawnReader);
+					Player.StopSound(slimeRespawnProvider);
                     break;
 				case SoundType.TakeGround:
-					Player.StopSound(slimeTakeGroundReader);
+					Player.StopSound(slimeTakeGroundProvider);
 					break;
                 default:
                     break;
@@ -80,6 +84,14 @@ namespace FENVETIA.SlimeAI.Sound
 		/// <param name="type">일시정지시킬 사운드</param>
         public void Pause(SoundType type)
         {
+        }
+
+		/// <summary>
+		/// 사운드 자원을 해제함
+		/// </summary>
+        public void Dispose()
+        {
+            Player.Dispose();
         }
     }
 

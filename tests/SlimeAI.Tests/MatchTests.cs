@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using FENVETIA.SlimeAI.Logic;
@@ -30,6 +31,76 @@ namespace FENVETIA.SlimeAI.Tests
 			Assert.Equal(tiles, simulation.Score);
 			if (tiles[Team.Red] != tiles[Team.Blue])
 				Assert.Equal(tiles[Team.Red] > tiles[Team.Blue] ? Team.Red : Team.Blue, simulation.CurrentWinningTeam);
+		}
+
+		/// <summary>
+		/// RandomAI에 turns턴 동안 같은 판을 주고, 마지막 턴의 방향을 받는다. 좌표는 Red 기준이고 Blue면 대칭으로 바꾼다.
+		/// </summary>
+		private static Direction[] RunRandomAI(RandomAI ai, int team, int turns, Point[] mine, Point enemy, int[,] board)
+		{
+			Func<Point, Point> convert = p => team == Team.Red ? p : new Point(Simulation.Width - 1 - p.X, Simulation.Height - 1 - p.Y);
+			var slimes = new Point[Team.Max][];
+			slimes[team] = Array.ConvertAll(mine, p => convert(p));
+			slimes[1 - team] = Enumerable.Repeat(convert(enemy), Simulation.MaxSlime).ToArray();
+			Direction[] directions = null;
+			for (int turn = 0; turn < turns; turn++)
+				directions = ai.Run(slimes, board);
+			return directions;
+		}
+
+		private static Direction Mirror(Direction direction)
+		{
+			return direction == Direction.Left ? Direction.Right : direction == Direction.Right ? Direction.Left : direction == Direction.Up ? Direction.Down : Direction.Up;
+		}
+
+		[Fact]
+		public void RandomAIDefenderDoesNotStepTowardANearEnemy()
+		{
+			var mine = new[] { new Point(0, 0), new Point(0, 6), new Point(12, 5), new Point(0, 12), new Point(5, 10) };
+			Direction[] directions = RunRandomAI(new RandomAI(Team.Red), Team.Red, 1, mine, new Point(12, 6), new Simulation().BoardState);
+
+			Assert.Contains(directions[2].ToString(), new[] { "Left", "Right", "Down" });
+		}
+
+		[Theory]
+		[InlineData(Team.Red, 0, 2, Direction.Left)]
+		[InlineData(Team.Red, 3, 4, Direction.Right)]
+		[InlineData(Team.Blue, 3, 2, Direction.Left)]
+		[InlineData(Team.Blue, 0, 4, Direction.Right)]
+		public void RandomAIGivesTheOtherSlimesTheirTargetsInTheMiddleTurns(int team, int defender, int slime, Direction expected)
+		{
+			// 수비는 (24, 6)에 가장 가까운 슬라임이 맡고, 0~2번은 (10, 5), 3~4번은 상대 땅 사이의 빈 타일 (20, 5)로 간다.
+			var board = new int[Simulation.Width, Simulation.Height];
+			for (int x = 0; x < Simulation.Width; x++)
+				for (int y = 0; y < Simulation.Height; y++)
+					board[x, y] = 1 - team;
+			Point neutral = team == Team.Red ? new Point(20, 5) : new Point(4, 7);
+			board[neutral.X, neutral.Y] = Team.Neutral;
+			var mine = new[] { new Point(0, 0), new Point(0, 12), new Point(5, 10), new Point(5, 2), new Point(2, 2) };
+			mine[defender] = new Point(24, 6);
+			mine[slime] = new Point(12, 5);
+
+			Direction[] directions = RunRandomAI(new RandomAI(team), team, 31, mine, new Point(20, 12), board);
+
+			Assert.Equal((team == Team.Red ? expected : Mirror(expected)).ToString(), directions[slime].ToString());
+		}
+
+		[Fact]
+		public void RandomAIKeepsItsDefenderUntilItDies()
+		{
+			var ai = new RandomAI(Team.Red);
+			var mine = new[] { new Point(21, 6), new Point(0, 0), new Point(0, 12), new Point(5, 10), new Point(5, 2) };
+			var board = new Simulation().BoardState;
+			RunRandomAI(ai, Team.Red, 30, mine, new Point(12, 12), board);
+			mine[0] = new Point(22, 6);
+			RunRandomAI(ai, Team.Red, 1, mine, new Point(12, 12), board);
+
+			// 한 칸 움직인 수비 슬라임보다 다른 슬라임이 (24, 6)에 더 가까워져도 수비는 그대로다.
+			mine[0] = new Point(23, 6);
+			mine[1] = new Point(24, 6);
+			Direction[] directions = RunRandomAI(ai, Team.Red, 1, mine, new Point(12, 12), board);
+
+			Assert.Equal("Right", directions[0].ToString());
 		}
 
 		[Fact]

@@ -123,6 +123,57 @@ namespace FENVETIA.SlimeAI.Tests
 		}
 
 		[Fact]
+		public void AnswerThatCameAfterItsTurnIsNotTakenForTheNextTurn()
+		{
+			var errors = new List<int>();
+			NetworkStream red, blue;
+			var server = StartServer(new string[Team.Max], errors, out red, out blue);
+			for (int turn = 0; turn < 2; turn++)
+			{
+				server.SendState(new Simulation());
+				Read(red, StateLength);
+				Read(blue, StateLength);
+				red.Write(new byte[] { 1, 1, 1, 1, 1 }, 0, 5);
+				if (turn == 0)
+					server.ReceiveOrders(300);
+			}
+			// Blue가 첫 턴의 답을 늦게 보내고, 조금 뒤 이번 턴의 답을 보낸다.
+			blue.Write(new byte[] { 0, 0, 0, 0, 0 }, 0, 5);
+			new Thread(() => { Thread.Sleep(300); blue.Write(new byte[] { 3, 3, 3, 3, 3 }, 0, 5); }).Start();
+			Direction[,] order = server.ReceiveOrders(5000);
+
+			Assert.Equal(new[] { Team.Blue }, errors);
+			Assert.All(order.Cast<Direction>().Skip(5), direction => Assert.Equal(Direction.Down, direction));
+			server.Stop();
+		}
+
+		[Fact]
+		public void AITemplateGreetsByNameAndAnswersTheState()
+		{
+			var names = new string[Team.Max];
+			var errors = new List<int>();
+			int port = FreePort();
+			var server = new NetworkServer(port);
+			server.TeamStringEvent += (team, teamName) => names[team] = teamName;
+			server.ErrorEvent += errors.Add;
+			server.Start();
+			var ai = (AI)Activator.CreateInstance(typeof(AI), true);
+			var red = new TcpClient("127.0.0.1", port).GetStream();
+			ai.setTeam((byte)red.ReadByte());
+			red.Write(ai.sendmsg("Alpha"), 0, NetworkServer.GreetingLength);
+			NetworkStream blue = Connect(port, Team.Blue, "Beta");
+			WaitUntil(() => server.Ready);
+			Assert.Equal("Alpha", names[Team.Red]);
+
+			server.SendState(new Simulation());
+			red.Write(ai.main(Read(red, StateLength)), 0, Simulation.MaxSlime);
+			blue.Write(new byte[] { 3, 3, 3, 3, 3 }, 0, 5);
+			server.ReceiveOrders(5000);
+			Assert.Empty(errors);
+			server.Stop();
+		}
+
+		[Fact]
 		public void NetworkPlayMatchBetweenTwoClientsIsSavedAsReplay()
 		{
 			int port = FreePort();

@@ -20,7 +20,7 @@ namespace FENVETIA.SlimeAI.Scene.Component
 		// font = 사용할 폰트
 		public Label(string text, Font font)
 		{
-			this.text = text;
+			this.Text = text;
 			this.font = font;
 			this.fixedArea = false;
 			this.textureDirty = true;
@@ -32,7 +32,7 @@ namespace FENVETIA.SlimeAI.Scene.Component
 		// font = 사용할 폰트
 		public Label(string text, Rectangle area, Font font)
 		{
-			this.text = text;
+			this.Text = text;
 			this.font = font;
 			this.Area = area;
 			this.fixedArea = true;
@@ -103,7 +103,8 @@ namespace FENVETIA.SlimeAI.Scene.Component
 						PointF pos = new PointF(0, 0);
 						g.Clear(System.Drawing.Color.Transparent);
 
-						g.DrawString(text, Font, Brushes.White, new RectangleF(0, 0, size.Width, size.Height), flag());
+						using (StringFormat format = flag())
+							g.DrawString(text, Font, Brushes.White, new RectangleF(0, 0, size.Width, size.Height), format);
 					}
 					// 비트맵에 의해 생성된 텍스쳐를 만듦
 					texture = Rendering.Texture.CreateFromBitmap(bitmap);

@@ -51,6 +51,9 @@ namespace FENVETIA.SlimeAI.Scene.Component
 			this.timeLabel = new Label("0", new Rectangle(this.Area.X + this.Area.Width / 2 - 100, this.Area.Y + 4, 200, this.Area.Height - 8), font);
 			this.timeLabel.Alignment = TextAlignment.Center;
 			this.timeLabel.VAlignment = TextVAlignment.Top;
+			// 시간이 정해진 뒤 영역이 바뀌면 현재 시간을 다시 보여준다.
+			if (this.maxTime > 0)
+				UpdateTime();
 		}
 
 		private void UpdateTime()
