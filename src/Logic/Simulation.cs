@@ -24,21 +24,21 @@ namespace FENVETIA.SlimeAI.Logic
 
         public int[,] BoardState = new int[Width, Height];
         public int[,] FlipState = new int[Width, Height];
-        public int[] Score = new int[2];
-        public int[] TotalDeadSlimes = new int[2];
-        public int[] AccScore = new int[2];
-        public Direction[,] LastOrder = new Direction[2, MaxSlime];
+        public int[] Score = new int[Team.Max];
+        public int[] TotalDeadSlimes = new int[Team.Max];
+        public int[] AccScore = new int[Team.Max];
+        public Direction[,] LastOrder = new Direction[Team.Max, MaxSlime];
         public int CurrentWinningTeam = -1;
         
         #region Functions
 
         public Simulation()
         {
-            SlimePosition = new Point[2][];
-            RedSlimes = new Point[5];
-            BlueSlimes = new Point[5];
-            SlimePosition[(int)Team.Red] = RedSlimes;
-            SlimePosition[(int)Team.Blue] = BlueSlimes;
+            SlimePosition = new Point[Team.Max][];
+            RedSlimes = new Point[MaxSlime];
+            BlueSlimes = new Point[MaxSlime];
+            SlimePosition[Team.Red] = RedSlimes;
+            SlimePosition[Team.Blue] = BlueSlimes;
 
             RedSlimes[0] = new Point(0, 12);
             RedSlimes[1] = new Point(0, 6);
@@ -56,30 +56,30 @@ namespace FENVETIA.SlimeAI.Logic
             {
                 for (int j = 0; j < Height; j++)
                 {
-                    BoardState[i, j] = (int)Team.Neutral;
+                    BoardState[i, j] = Team.Neutral;
                 }
             }
 
-            RespawnPoint = new Point[2];
-            RespawnPoint[(int)Team.Red] = new Point(0, 0);
-            RespawnPoint[(int)Team.Blue] = new Point(24, 12);
+            RespawnPoint = new Point[Team.Max];
+            RespawnPoint[Team.Red] = new Point(0, 0);
+            RespawnPoint[Team.Blue] = new Point(24, 12);
 
-            InitialDirection = new Direction[(int)Team.Max];
-            InitialDirection[(int)Team.Red] = Direction.Left;
-            InitialDirection[(int)Team.Blue] = Direction.Right;
+            InitialDirection = new Direction[Team.Max];
+            InitialDirection[Team.Red] = Direction.Left;
+            InitialDirection[Team.Blue] = Direction.Right;
 
             for (int i = 0; i < MaxSlime; i++)
             {
-                LastOrder[(int)Team.Red, i] = InitialDirection[(int)Team.Red];
-                LastOrder[(int)Team.Blue, i] = InitialDirection[(int)Team.Blue];
+                LastOrder[Team.Red, i] = InitialDirection[Team.Red];
+                LastOrder[Team.Blue, i] = InitialDirection[Team.Blue];
             }
 
             for (int i = 0; i < MaxSlime; i++)
             {
                 var pos = RedSlimes[i];
-                BoardState[pos.X, pos.Y] = (int)Team.Red;
+                BoardState[pos.X, pos.Y] = Team.Red;
                 pos = BlueSlimes[i];
-                BoardState[pos.X, pos.Y] = (int)Team.Blue;
+                BoardState[pos.X, pos.Y] = Team.Blue;
             }
 
             ScoreInitialize();
@@ -87,7 +87,7 @@ namespace FENVETIA.SlimeAI.Logic
 
         void ScoreInitialize()
         {
-            for (int i = 0; i < (int)Team.Max; i++)
+            for (int i = 0; i < Team.Max; i++)
             {
                 Score[i] = 5;
                 TotalDeadSlimes[i] = 0;
@@ -97,38 +97,38 @@ namespace FENVETIA.SlimeAI.Logic
 
         public void NextTurn(Direction[,] order)
         {
-            var prevPos = new Point[2][];
-            var nextPos = new Point[2][];
-            prevPos[(int)Team.Red] = RedSlimes;
-            prevPos[(int)Team.Blue] = BlueSlimes;
-            nextPos[(int)Team.Red] = new Point[5];
-            nextPos[(int)Team.Blue] = new Point[5];
+            var prevPos = new Point[Team.Max][];
+            var nextPos = new Point[Team.Max][];
+            prevPos[Team.Red] = RedSlimes;
+            prevPos[Team.Blue] = BlueSlimes;
+            nextPos[Team.Red] = new Point[MaxSlime];
+            nextPos[Team.Blue] = new Point[MaxSlime];
 
-            // Red팀의 이전 위치 저장 - Use prevPos[(int)Team.Red]
-            // Blue 팀의 이전 위치 저장 - Use prevPos[(int)Team.Blue]
+            // Red팀의 이전 위치 저장 - Use prevPos[Team.Red]
+            // Blue 팀의 이전 위치 저장 - Use prevPos[Team.Blue]
 
             // 각 팀의 다음 턴 위치 산출
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxSlime; i++)
             {
-                nextPos[(int)Team.Red][i] = NextPosition(prevPos[(int)Team.Red][i], LastOrder[(int)Team.Red, i], ref order[(int)Team.Red, i]);
-                nextPos[(int)Team.Blue][i] = NextPosition(prevPos[(int)Team.Blue][i], LastOrder[(int)Team.Blue, i], ref order[(int)Team.Blue, i]);
+                nextPos[Team.Red][i] = NextPosition(prevPos[Team.Red][i], LastOrder[Team.Red, i], ref order[Team.Red, i]);
+                nextPos[Team.Blue][i] = NextPosition(prevPos[Team.Blue][i], LastOrder[Team.Blue, i], ref order[Team.Blue, i]);
             }
 
-            var blueFaceRed = new bool[2][];
-            var redDead = new bool[5];
-            var blueDead = new bool[5];
-            blueFaceRed[(int)Team.Red] = redDead;
-            blueFaceRed[(int)Team.Blue] = blueDead;
-            var blueTemp = new bool[5];
-            var redTemp = new bool[5];
+            var collisionDead = new bool[Team.Max][];
+            var redDead = new bool[MaxSlime];
+            var blueDead = new bool[MaxSlime];
+            collisionDead[Team.Red] = redDead;
+            collisionDead[Team.Blue] = blueDead;
+            var blueTemp = new bool[MaxSlime];
+            var redTemp = new bool[MaxSlime];
 
             // 마주보는진 판단 & 표시
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxSlime; i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < MaxSlime; j++)
                 {
-                    if ((nextPos[(int)Team.Red][i] == prevPos[(int)Team.Blue][j])
-                        && (prevPos[(int)Team.Red][i] == nextPos[(int)Team.Blue][j]))
+                    if ((nextPos[Team.Red][i] == prevPos[Team.Blue][j])
+                        && (prevPos[Team.Red][i] == nextPos[Team.Blue][j]))
                     {
                         redTemp[i] = true;
                         blueTemp[j] = true;
@@ -136,56 +136,56 @@ namespace FENVETIA.SlimeAI.Logic
                 }
             }
             // 충돌 판단 & 표시
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxSlime; i++)
             {
-                for (int j = 0; j < 5; j++)
+                for (int j = 0; j < MaxSlime; j++)
                 {
-                    if ((nextPos[(int)Team.Red][i] == nextPos[(int)Team.Blue][j])
+                    if ((nextPos[Team.Red][i] == nextPos[Team.Blue][j])
                         && !redTemp[i] && !blueTemp[j])
                     {
-                        blueFaceRed[(int)Team.Red][i] = true;
-                        blueFaceRed[(int)Team.Blue][j] = true;
+                        collisionDead[Team.Red][i] = true;
+                        collisionDead[Team.Blue][j] = true;
                     }
                 }
             }
             // 배열 통합
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxSlime; i++)
             {
-                if (redTemp[i]) blueFaceRed[(int)Team.Red][i] = redTemp[i];
-                if (blueTemp[i]) blueFaceRed[(int)Team.Blue][i] = blueTemp[i];
+                if (redTemp[i]) collisionDead[Team.Red][i] = redTemp[i];
+                if (blueTemp[i]) collisionDead[Team.Blue][i] = blueTemp[i];
 
                 // 이전 행동 업데이트
-                LastOrder[(int)Team.Blue, i] = order[(int)Team.Blue, i];
-                LastOrder[(int)Team.Red, i] = order[(int)Team.Red, i];
+                LastOrder[Team.Blue, i] = order[Team.Blue, i];
+                LastOrder[Team.Red, i] = order[Team.Red, i];
             }
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxSlime; i++)
             {
-                if (blueFaceRed[(int)Team.Red][i])
+                if (collisionDead[Team.Red][i])
                     DeadEvent(Team.Red, i);
                 else
-                    RepaintTile(nextPos[(int)Team.Red][i], (int)Team.Red);
+                    RepaintTile(nextPos[Team.Red][i], Team.Red);
 
-                if (blueFaceRed[(int)Team.Blue][i])
+                if (collisionDead[Team.Blue][i])
                     DeadEvent(Team.Blue, i);
                 else
-                    RepaintTile(nextPos[(int)Team.Blue][i], (int)Team.Blue);
+                    RepaintTile(nextPos[Team.Blue][i], Team.Blue);
             }
 
             // Flip 판단
-            var RedFlipTile = GetFlippedTile(team: 0);
-            var BlueFlipTile = GetFlippedTile(team: 1);
+            var RedFlipTile = GetFlippedTile(team: Team.Red);
+            var BlueFlipTile = GetFlippedTile(team: Team.Blue);
             var flipResult = new int[Width, Height];
             for (int i = 0; i < Width; i++)
             {
                 for (int j = 0; j < Height; j++)
                 {
-                    var RF = RedFlipTile[i, j] == 1 ? true : false;
-                    var BF = BlueFlipTile[i, j] == 1 ? true : false;
+                    var RF = RedFlipTile[i, j] == 1;
+                    var BF = BlueFlipTile[i, j] == 1;
                     var b = -2;
-                    if (RF) b = (int)Team.Red;
-                    if (BF) b = (int)Team.Blue;
-                    if (RF) if (BF) b = (int)Team.Neutral;
+                    if (RF) b = Team.Red;
+                    if (BF) b = Team.Blue;
+                    if (RF) if (BF) b = Team.Neutral;
                     flipResult[i, j] = b;
                 }
             }
@@ -203,70 +203,70 @@ namespace FENVETIA.SlimeAI.Logic
             FlipState = flipResult;
 
             // 플립 사망자 판단 & 표시
-            var blueFlipToRed = new bool[2][];
-            var redFlipToBlue = new bool[5];
-            var blueFlipToGlue = new bool[5];
-            blueFlipToRed[(int)Team.Red] = blueFlipToGlue;
-            blueFlipToRed[(int)Team.Blue] = redFlipToBlue;
+            var flipDead = new bool[Team.Max][];
+            var blueFlipDead = new bool[MaxSlime];
+            var redFlipDead = new bool[MaxSlime];
+            flipDead[Team.Red] = redFlipDead;
+            flipDead[Team.Blue] = blueFlipDead;
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxSlime; i++)
             {
                 Point point; int index;
-                if (!blueFlipToGlue[i])
+                if (!redFlipDead[i])
                 {
-                    point = nextPos[(int)Team.Red][i];
+                    point = nextPos[Team.Red][i];
                     index = flipResult[point.X, point.Y];
-                    if (index == (int)Team.Blue)
-                        blueFlipToGlue[i] = true;
-                    if (index == (int)Team.Neutral)
-                        blueFlipToGlue[i] = true;
+                    if (index == Team.Blue)
+                        redFlipDead[i] = true;
+                    if (index == Team.Neutral)
+                        redFlipDead[i] = true;
                 }
 
-                if (!redFlipToBlue[i])
+                if (!blueFlipDead[i])
                 {
-                    point = nextPos[(int)Team.Blue][i];
+                    point = nextPos[Team.Blue][i];
                     index = flipResult[point.X, point.Y];
-                    if (index == (int)Team.Red)
-                        redFlipToBlue[i] = true;
-                    if (index == (int)Team.Neutral)
-                        redFlipToBlue[i] = true;
+                    if (index == Team.Red)
+                        blueFlipDead[i] = true;
+                    if (index == Team.Neutral)
+                        blueFlipDead[i] = true;
                 }
             }
 
             // T 이벤트 및 사망자 pos Update
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxSlime; i++)
             {
-                if (blueFlipToRed[(int)Team.Red][i] && !blueFaceRed[(int)Team.Red][i])
+                if (flipDead[Team.Red][i] && !collisionDead[Team.Red][i])
                     DeadEvent(Team.Red, i);
 
-                if (blueFlipToRed[(int)Team.Blue][i] && !blueFaceRed[(int)Team.Blue][i])
+                if (flipDead[Team.Blue][i] && !collisionDead[Team.Blue][i])
                     DeadEvent(Team.Blue, i);
             }
 
             // 생존자 원위치, 사망자는 리스폰 포인트로
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < MaxSlime; i++)
             {
                 Point pos;
-                if (blueFaceRed[(int)Team.Red][i] || blueFlipToGlue[i])
+                if (collisionDead[Team.Red][i] || redFlipDead[i])
                 {
-                    pos = RespawnPoint[(int)Team.Red];
-                    SlimePosition[(int)Team.Red][i] = pos;
-                    BoardState[pos.X, pos.Y] = (int)Team.Red;
-                    TotalDeadSlimes[(int)Team.Red]++;
+                    pos = RespawnPoint[Team.Red];
+                    SlimePosition[Team.Red][i] = pos;
+                    BoardState[pos.X, pos.Y] = Team.Red;
+                    TotalDeadSlimes[Team.Red]++;
                 }
                 else
-                    SlimePosition[(int)Team.Red][i] = nextPos[(int)Team.Red][i];
+                    SlimePosition[Team.Red][i] = nextPos[Team.Red][i];
 
 
-                if (blueFaceRed[(int)Team.Blue][i] || redFlipToBlue[i])
+                if (collisionDead[Team.Blue][i] || blueFlipDead[i])
                 {
-                    pos = RespawnPoint[(int)Team.Blue];
-                    SlimePosition[(int)Team.Blue][i] = pos;
-                    BoardState[pos.X, pos.Y] = (int)Team.Blue;
-                    TotalDeadSlimes[(int)Team.Blue]++;
+                    pos = RespawnPoint[Team.Blue];
+                    SlimePosition[Team.Blue][i] = pos;
+                    BoardState[pos.X, pos.Y] = Team.Blue;
+                    TotalDeadSlimes[Team.Blue]++;
                 }
                 else
-                    SlimePosition[(int)Team.Blue][i] = nextPos[(int)Team.Blue][i];
+                    SlimePosition[Team.Blue][i] = nextPos[Team.Blue][i];
             }
             // 점수 판단 및 갱신
             ScoreUpdate();
@@ -280,7 +280,7 @@ namespace FENVETIA.SlimeAI.Logic
 
         void ScoreUpdate()
         {
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < Team.Max; i++)
             {
                 Score[i] = 0;
             }
@@ -289,11 +289,11 @@ namespace FENVETIA.SlimeAI.Logic
                 for (int y = 0; y < Height; y++)
                 {
                     var index = BoardState[x, y];
-                    if (index != (int)Team.Neutral)
+                    if (index != Team.Neutral)
                         Score[index]++;
                 }
             }
-            for (int i = 0; i < (int)Team.Max; i++)
+            for (int i = 0; i < Team.Max; i++)
             {
                 AccScore[i] += Score[i];
             }
@@ -366,21 +366,20 @@ namespace FENVETIA.SlimeAI.Logic
             return flippedTile;
         }
 
-        static int GetSmallest(Dictionary<int, int> RedDict, int _key)
+        static int GetSmallest(Dictionary<int, int> dict, int key)
         {
-            int key = _key;
-            int value = RedDict[key];
+            int value = dict[key];
             while (key > value)
             {
-                RedDict[key] = RedDict[value];
-                key = value; value = RedDict[value];
+                dict[key] = dict[value];
+                key = value; value = dict[value];
             }
             return value;
         }
 
         static bool IsEdge(int x, int y)
         {
-            return (x == 0 || y == 0 || x == Width - 1 || y == Height - 1) ? true : false;
+            return x == 0 || y == 0 || x == Width - 1 || y == Height - 1;
         }
 
         public Point NextPosition(Point p, Direction l, ref Direction d)
@@ -425,7 +424,7 @@ namespace FENVETIA.SlimeAI.Logic
         public void CalculateCurrentWinningTeam()
         {
             int resultTeam = 0;
-            for (int i=1; i<(int)Team.Max; i++)
+            for (int i=1; i<Team.Max; i++)
             {
                 if (Score[i] > Score[resultTeam])
                     resultTeam = i;
@@ -441,7 +440,7 @@ namespace FENVETIA.SlimeAI.Logic
                         if (AccScore[i] > AccScore[resultTeam])
                             resultTeam = i;
                         else if (AccScore[i] == AccScore[resultTeam])
-                            resultTeam = (int)Team.Neutral; // 무승부
+                            resultTeam = Team.Neutral; // 무승부
                         else
                             continue;
                     }
