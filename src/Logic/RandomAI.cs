@@ -259,7 +259,7 @@ namespace FENVETIA.SlimeAI.Logic
 
         int turncount;
         bool setAttack = false;
-        int a = 0;
+        int defender = 0;
         public RandomAI(int team)
         {
             this.team = team;
@@ -305,29 +305,29 @@ namespace FENVETIA.SlimeAI.Logic
             {
                 if (!setAttack)
                 {
-                    a = getClosest(convertTeam(new Point(24, 6)));
-                    slimes[a].setMode(MySlime.defence);
-                    slimes[a].setTarget(convertTeam(new Point(24, 6)));
+                    defender = getClosest(convertTeam(new Point(24, 6)));
+                    slimes[defender].setMode(MySlime.defence);
+                    slimes[defender].setTarget(convertTeam(new Point(24, 6)));
                     setAttack = true;
                 }
-                if (slimes[a].arrive)
-                    slimes[a].setTarget(convertTeam(new Point(10, r.Next(13))));
-                if (slimes[a].checkDie())
+                if (slimes[defender].arrive)
+                    slimes[defender].setTarget(convertTeam(new Point(10, r.Next(13))));
+                if (slimes[defender].checkDie())
                     setAttack = false;
 
                 for (int i = 0; i < 3; i++)
                 {
-                    if (i == a)
+                    if (i == defender)
                         continue;
                     slimes[i].setMode(MySlime.attack);
                     slimes[i].setTarget(convertTeam(new Point(10, 5)));
                 }
                 for (int i = 3; i < direct.Length; i++)
                 {
-                    if (i == a)
+                    if (i == defender)
                         continue;
                     slimes[i].setMode(MySlime.attack);
-                    slimes[i].setTarget(get1(boardState)[r.Next(get1(boardState).Count)]);
+                    slimes[i].setTarget(getTargetTiles(boardState)[r.Next(getTargetTiles(boardState).Count)]);
                 }
                 for (int i = 0; i < direct.Length; i++)
                 {
@@ -338,7 +338,7 @@ namespace FENVETIA.SlimeAI.Logic
             {
                 for (int i = 0; i < direct.Length; i++)
                 {
-                    slimes[i].setTarget(get1(boardState)[r.Next(get1(boardState).Count)]);
+                    slimes[i].setTarget(getTargetTiles(boardState)[r.Next(getTargetTiles(boardState).Count)]);
                     slimes[i].setMode(MySlime.attack);
                     direct[i] = slimes[i].move();
                 }
@@ -374,7 +374,7 @@ namespace FENVETIA.SlimeAI.Logic
         {
             return this.team == 1 ? new Point(24 - xy.X, 12 - xy.Y) : xy;
         }
-        List<Point> get1(int[,] board)
+        List<Point> getTargetTiles(int[,] board)
         {
             List<Point> ret = new List<Point>();
             
