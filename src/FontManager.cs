@@ -20,7 +20,7 @@ namespace FENVETIA.SlimeAI
         public Font GetFont(int size)
         {
             if (size > 0)
-                return new Font(FontFamily.Families.FirstOrDefault(family => family.Name == fontCollection.Families[0].Name) ?? fontCollection.Families[0], (float)size, FontStyle.Bold);
+                return new Font(FontFamily.Families.FirstOrDefault(family => family.Name == fontCollection.Families[0].Name) ?? fontCollection.Families[0], size, FontStyle.Bold);
             else
                 throw new Exception("폰트의 사이즈는 0 이하가 될 수 없습니다.");
         }

@@ -35,12 +35,12 @@ namespace FENVETIA.SlimeAI.Logic
         }
         private void readData(byte[] data)
         {
-            turn = ((int)data[0]) * 256 + ((int)data[1]);
+            turn = data[0] * 256 + data[1];
             int i = 0;
             //Board 정보 제공
             for (i = 2; i < data.Length - 5 * 2 * 2; i++)
             {
-                BoardState[(i - 2) / 13, (i - 2) % 13] = (int)data[i];
+                BoardState[(i - 2) / 13, (i - 2) % 13] = data[i];
                 if (data[i] == 255)
                     BoardState[(i - 2) / 13, (i - 2) % 13] = -1;
             }
@@ -49,8 +49,8 @@ namespace FENVETIA.SlimeAI.Logic
             int y = 0;
             while (i < data.Length)
             {
-                Locations[x][y].X = (int)data[i];
-                Locations[x][y].Y = (int)data[i + 1];
+                Locations[x][y].X = data[i];
+                Locations[x][y].Y = data[i + 1];
                 y++;
                 if (y == 5)
                 {
