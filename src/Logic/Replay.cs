@@ -35,13 +35,13 @@ namespace FENVETIA.SlimeAI.Logic
                     var slimeNum = Convert.ToInt32(words[1]);
                     var turnNum = Convert.ToInt32(words[2]);
 
-                    var testNames = new string[teamNum];
+                    var teamNames = new string[teamNum];
                     for (int i = 0; i < teamNum; i++)
                     {
-                        testNames[i] = sr.ReadLine();
+                        teamNames[i] = sr.ReadLine();
                     }
 
-                    Clear(testNames);
+                    Clear(teamNames);
 
                     for (int j = 0; j < turnNum; j++)
                     {
@@ -88,8 +88,7 @@ namespace FENVETIA.SlimeAI.Logic
                         string[] words = new string[slimeNum];
                         for (int k = 0; k < slimeNum; k++)
                         {
-                            var str =  order[i, k] == Direction.Down ? "D" : order[i, k] == Direction.Left ? "L" : order[i, k] == Direction.Right ? "R" : "U";
-                            words[k] = str;
+                            words[k] = order[i, k] == Direction.Down ? "D" : order[i, k] == Direction.Left ? "L" : order[i, k] == Direction.Right ? "R" : "U";
                         }
                         sw.WriteLine(string.Join(" ", words));
                     }
