@@ -100,10 +100,9 @@ namespace FENVETIA.SlimeAI.Scene.Component
 				{
 					using (Graphics g = Graphics.FromImage(bitmap))
 					{
-						PointF pos = new PointF(0, 0);
 						g.Clear(System.Drawing.Color.Transparent);
 
-						using (StringFormat format = flag())
+						using (StringFormat format = CreateStringFormat())
 							g.DrawString(text, Font, Brushes.White, new RectangleF(0, 0, size.Width, size.Height), format);
 					}
 					// 비트맵에 의해 생성된 텍스쳐를 만듦
@@ -145,7 +144,7 @@ namespace FENVETIA.SlimeAI.Scene.Component
 		{
 			textureDirty = true;
 		}
-		private StringFormat flag()
+		private StringFormat CreateStringFormat()
 		{
 			StringFormat format = new StringFormat();
 			if (Alignment == TextAlignment.Left)
